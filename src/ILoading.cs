@@ -1,0 +1,5 @@
+/// <summary>
+/// Behaviour comes entirely from StateGraphMB.
+/// </summary>
+public class ILoading : StateGraphMB {
+}
