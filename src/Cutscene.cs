@@ -418,6 +418,8 @@ public class Cutscene : MonoBehaviour
 		// 60 is the assumed event clip frame rate; it must match the rate used when placing the
 		// events.
 		gameObject.animation["event"].time = iStartFrame/(float)60;
+		// A stop while paused left the event clip at speed 0; a replay runs it at its rate again.
+		gameObject.animation["event"].speed = 0.5f;
 		gameObject.animation.Play("event");
 
 		foreach (BubbleText bubble in ArrayBubbles)

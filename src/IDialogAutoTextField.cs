@@ -42,7 +42,7 @@ public class IDialogAutoTextField : MonoBehaviour {
                     textField.Width--;
                 }
                 // Steps back to the last width that still held the text on one line.
-                textField.Width++;
+                if (textField.LineCount > 1 && textField.Width < fWidthMax) { textField.Width++; }
                 bWaitOneFrame = true;
             }
         }

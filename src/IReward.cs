@@ -13,6 +13,8 @@ public class IReward : MonoBehaviour {
 
     #region Members
 
+    public static IReward Instance;
+
     public GameObject   debriefWin;
     public GameObject   debriefLoose;
 
@@ -34,6 +36,10 @@ public class IReward : MonoBehaviour {
     #endregion
 
     #region Monobehaviour
+
+    void Awake() {
+        Instance                = this;
+    }
 
     void Start() {
         // The camera is kept off while no banner is showing.

@@ -431,12 +431,12 @@ public class Stage : StateGraph
 
     public override void Update()
     {
-		// Finished actions are never removed, so the list keeps every action ever added and each
-		// one keeps being polled.
+		// A copy is walked, so an action may add another one; a finished action is removed after
+		// the walk (one a frame).
 		if (m_lstAction != null)
 		{
 			StageAction pot = null;
-            foreach (StageAction action in m_lstAction)
+            foreach (StageAction action in m_lstAction.ToArray())
 			{
 				action.Update();
 				if (action.IsStopped())
@@ -446,7 +446,7 @@ public class Stage : StateGraph
 			}
 			if (pot != null)
 			{
-				pot = null;
+				m_lstAction.Remove(pot);
 			}
 		}
 
@@ -542,7 +542,7 @@ public class Stage : StateGraph
 
 	private void StateLoadingEnd()
     {
-        TextManager.Instance.Add(m_strName);
+        TextManager.Instance.Load(m_strName);
 		if (m_strCommonName != string.Empty)
 		{
             TextManager.Instance.Load(m_strCommonName);
@@ -706,7 +706,7 @@ public class Stage : StateGraph
     private void StateRewardBegin()
     {
         m_Level.FadeRenderTexture(LevelBase.MG_FADE_END);
-        RewardManager.Instance.LaunchMgReward(OnRewardEnd);
+        IReward.Instance.LaunchMgReward(OnRewardEnd);
     }
 
 	private void OnRewardEnd()
