@@ -68,15 +68,6 @@ public static class LevelScenes
         return go;
     }
 
-    // What a component the stage switches on in Level shows: hidden, as the component starts off.
-    static GameObject Switched(GameObject root, Behaviour b, string name)
-    {
-        b.enabled = false;
-        GameObject go = Child(root.transform, name, "[" + name + "]");
-        go.SetActive(false);
-        return go;
-    }
-
     static void BuildLevel01()
     {
         GameObject root = new GameObject("Level01");
@@ -102,10 +93,8 @@ public static class LevelScenes
         camLevel.screenRect = new Rect(0, 0, Screen.width, Screen.height);
         level.cameraLevel = camLevel;
 
-        HUD hud = root.AddComponent<HUD>();
-        hud.display = Switched(root, hud, "HUD");
-        Notepad notepad = root.AddComponent<Notepad>();
-        notepad.button = Switched(root, notepad, "Notepad");
+        root.AddComponent<HUD>().enabled = false;
+        root.AddComponent<Notepad>().enabled = false;
 
         level.aInteractiveObjects = new[] { Interactive(root, "Desk", 300, 300, 200, 100), Interactive(root, "Door", 800, 400, 120, 300) };
     }
