@@ -32,7 +32,6 @@ public static class Screen
 public static class Debug
 {
     public static bool isDebugBuild => false;
-    public static void Log(object m) { Console.Error.WriteLine(m); }
     public static void LogWarning(object m) { Console.Error.WriteLine("Warning: " + m); }
     public static void LogError(object m) { Console.Error.WriteLine("Error: " + m); }
 }
@@ -99,7 +98,6 @@ public class Renderer : Component
     Bounds? b;
     public bool enabled = true;
     public Material sharedMaterial = new Material();
-    public Material material { get => sharedMaterial; set => sharedMaterial = value; }
     public Bounds bounds { get => b ?? new Bounds(transform.position, Vector3.zero); set => b = value; }
 }
 

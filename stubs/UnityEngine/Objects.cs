@@ -219,7 +219,6 @@ public class Transform : Component, IEnumerable
             position = w;
         }
     }
-    public int childCount => kids.Count;
     public Transform GetChild(int i) => kids[i];
     public Transform Find(string name) => kids.FirstOrDefault(k => k.name == name);
     public Transform FindChild(string name) => Find(name);

@@ -17,7 +17,6 @@ public class Texture : Object
 public class Texture2D : Texture
 {
     public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    public Color GetPixel(int x, int y) => Get(x, y);
     public void SetPixels(int x, int y, int w, int h, Color[] colors)
     {
         for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) Put(x + i, y + j, colors[j * w + i]);

@@ -43,7 +43,6 @@ public struct Color
     public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public static Color black => new Color(0, 0, 0);
     public static Color white => new Color(1, 1, 1);
-    public static Color clear => new Color(0, 0, 0, 0);
     public static Color operator *(Color p, Color q) => new Color(p.r * q.r, p.g * q.g, p.b * q.b, p.a * q.a);
     public static Color operator *(Color p, float f) => new Color(p.r * f, p.g * f, p.b * f, p.a * f);
 }
@@ -95,14 +94,9 @@ public struct Matrix4x4
 public static class Mathf
 {
     public static int FloorToInt(float f) => (int)Math.Floor(f);
-    public static float Clamp(float v, float lo, float hi) => v < lo ? lo : v > hi ? hi : v;
     public static int Clamp(int v, int lo, int hi) => v < lo ? lo : v > hi ? hi : v;
-    public static float Clamp01(float v) => Clamp(v, 0f, 1f);
-    public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     public static float MoveTowards(float cur, float target, float maxDelta) =>
         Math.Abs(target - cur) <= maxDelta ? target : cur + Math.Sign(target - cur) * maxDelta;
-    public static float Min(float a, float b) => Math.Min(a, b);
-    public static int Min(int a, int b) => Math.Min(a, b);
     public static float Max(float a, float b) => Math.Max(a, b);
     public static int Max(int a, int b) => Math.Max(a, b);
     public static float Abs(float f) => Math.Abs(f);
