@@ -13,6 +13,8 @@ public class BubbleText : MonoBehaviour
     {
         GetComponent<TextMesh>().text = Singleton<TextManager>.Instance.GetText(strKey, "Dialog", strChap);
         animation.Play();
+        // At its normal speed, though the last run ended paused.
+        UnPause();
     }
 
     public void Pause()

@@ -144,6 +144,8 @@ public class DialogManager : MonoBehaviour {
 				goto default;
 			default:
 				m_Line.Start(m_Parent, aStep[1], m_strChap);
+				// The one line object shows every line: its background is laid out anew.
+				m_Line.GetComponentInChildren<IDialogBKG>().SendMessage("Start");
 				break;
 		}
 	}

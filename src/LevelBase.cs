@@ -27,6 +27,8 @@ public class LevelBase : MonoBehaviour
     bool m_bPause = true;
     bool m_bIntro;
     float m_fFade;
+    // Frame the level was last played or unpaused, whose click is not taken.
+    int m_iFrame;
 
     #endregion
 
@@ -62,7 +64,7 @@ public class LevelBase : MonoBehaviour
             RaycastHit hit;
             bool bOver = !m_bPause && obj.MainCollider.Raycast(ray, out hit, float.MaxValue);
             obj.SetHelpVisible(bOver);
-            if (bOver && Input.GetMouseButtonDown(0))
+            if (bOver && Input.GetMouseButtonDown(0) && m_iFrame != Time.frameCount)
             {
                 clicked = obj.MainObject;
             }
@@ -97,6 +99,7 @@ public class LevelBase : MonoBehaviour
     public void Play(bool bIntro = false)
     {
         m_bPause = false;
+        m_iFrame = Time.frameCount;
         if (bIntro)
         {
             // With no intro clip the stage is told at once that the intro is over.
@@ -120,6 +123,7 @@ public class LevelBase : MonoBehaviour
     public void UnPause()
     {
         m_bPause = false;
+        m_iFrame = Time.frameCount;
     }
 
     public bool IsPaused()
@@ -131,8 +135,13 @@ public class LevelBase : MonoBehaviour
     {
         if (iFade == MG_FADE_END)
         {
-            // The level's picture is frozen into the camera and faded to black.
-            cameraLevel.renderTexture = new RenderTexture(Screen.width, Screen.height, 24);
+            // The level's picture is rendered, frozen into the camera and faded to black.
+            RenderTexture rt = new RenderTexture(Screen.width, Screen.height, 24);
+            RenderTexture backup = mainCamera.targetTexture;
+            mainCamera.targetTexture = rt;
+            mainCamera.Render();
+            mainCamera.targetTexture = backup;
+            cameraLevel.renderTexture = rt;
             m_fFade = 1f;
         }
         else

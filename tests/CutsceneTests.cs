@@ -118,6 +118,15 @@ public class CutsceneTests
 		Assert.Equal(1.5f, cs.animation["walk"].time);
 		cs.Stop();
 		Assert.True(cs.IsStopped() && !cs.animation.isPlaying);
+
+		// Stopped while paused, a replay runs its clips and bubbles again.
+		cs.Play();
+		Host.Wait(1f);
+		Assert.True(cs.IsPaused());
+		cs.Stop();
+		cs.Play();
+		Assert.Equal(0.5f, cs.animation["event"].speed);
+		Assert.Equal(1, cs.ArrayBubbles[0].animation["pop"].speed);
 	}
 
 	[Fact]

@@ -73,9 +73,11 @@ public class DialogTests
         Tap(300, 708);
         Assert.Equal("Well found. Let us go in.", line.textField.Text);
         Assert.Equal(new[] { "OpenDoor", "ok 0" }, st.log);
-        Tap();
+        // The tap that ends it, on the desk, clicks nothing.
+        Tap(300, 468);
         Assert.Null(Line());
         Assert.Equal("Level", st.State);
+        Assert.DoesNotContain("Click", AudioSource.played);
         Assert.Equal(GameObject.Find("LevelCommon").transform, line.transform.parent);
     }
 
@@ -84,13 +86,19 @@ public class DialogTests
     {
         DSession s = Start();
         LevelBase level = Object.FindObjectOfType<LevelBase>();
-        s.stage.LaunchDialogInGame("EndDemo");
+        s.stage.LaunchDialogInGame("Quiz");
         Host.Frame();
         Assert.True(level.IsPaused());
         Assert.Equal("Level", s.stage.State);
+        Tap();
+        Tap(300, 708);
+        Tap(300, 468);
+        Assert.False(level.IsPaused());
+        Assert.DoesNotContain("Click", AudioSource.played);
+        s.stage.LaunchDialogInGame("EndDemo");
+        Host.Frame();
         Assert.StartsWith("This is the end", Line().textField.Text);
         Tap();
-        Assert.False(level.IsPaused());
         Host.Wait(0.5f);
         Assert.True(s.IsStopped());
     }
@@ -123,6 +131,11 @@ public class DialogTests
         // 30 characters of 12 px under a 12 x scale: 360 / (10 * 12).
         Assert.Equal(text.renderer.bounds.center, bkg.position);
         Assert.Equal(3f, bkg.localScale.x, 3);
+        // The next, shorter line gets a background of its own size.
+        Tap();
+        Assert.Equal("Where is its key?", text.Text);
+        Assert.Equal(1.7f, bkg.localScale.x, 3);
+        Assert.True(bkg.renderer.enabled);
     }
 
     [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for the Google Play expansion-file downloader (a device and store service). The host sets the folder;
-// a fetch completes at once by writing the main expansion file there.
+// a fetch completes at once by writing the main expansion file there. With no folder there is no file and no fetch.
 using System.IO;
 
 public static class GooglePlayDownloader
@@ -10,12 +10,13 @@ public static class GooglePlayDownloader
 
     public static string GetMainOBBPath(string expansionFilePath)
     {
-        string strPath = Path.Combine(expansionFilePath, "main.obb");
+        string strPath = expansionFilePath == null ? null : Path.Combine(expansionFilePath, "main.obb");
         return File.Exists(strPath) ? strPath : null;
     }
 
     public static void FetchOBB()
     {
+        if (expansionFolder == null) return;
         Directory.CreateDirectory(expansionFolder);
         File.WriteAllText(Path.Combine(expansionFolder, "main.obb"), "expansion");
     }

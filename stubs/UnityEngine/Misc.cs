@@ -110,6 +110,8 @@ public class Camera : Behaviour
     public int cullingMask = -1;
     public float fieldOfView = 60f, orthographicSize = 5f;
     public Ray ScreenPointToRay(Vector3 p) => new Ray(p, Vector3.forward);
+    // No renderer here: the target texture is left as it is.
+    public void Render() { }
 }
 
 public class TextMesh : Component { public string text = ""; }
