@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The dialog line of LevelCommon: "DialogInGame" (IDialogInGame) holding its text (CCText with its
 /// TextMesh, narrowed by IDialogAutoTextField) and the text's background (IDialogBKG). Placed at the
-/// bottom of the screen, a character 12 pixels wide; both renderers hidden until a text is fitted.
+/// bottom of the screen, a character 12 pixels wide; both renderers hidden until a text is fitted. The line
+/// starts inactive: a dialog shows it.
 /// </summary>
 public static class DialogScene
 {
@@ -30,5 +31,6 @@ public static class DialogScene
         auto.textField = field;
         auto.BackGround = bkg;
         line.AddComponent<IDialogInGame>().textField = field;
+        line.SetActive(false);
     }
 }

@@ -90,9 +90,8 @@ public class Credits : MonoBehaviour
                 while (line != null)
                 {
                     // Each line needs a three-character tag: [T] title, [N] normal, [B] blank.
-                    // Unknown tags are skipped, and a line under three characters throws, which
-                    // drops every later line.
-                    switch (line.Substring(0, 3))
+                    // Unknown tags and lines under three characters are skipped.
+                    switch (line.Length < 3 ? line : line.Substring(0, 3))
                     {
                         case "[T]":
                             mEntries.Add(new CreditsEntry(line.Substring(3), true));

@@ -14,8 +14,9 @@ public class IDialogInGame : MonoBehaviour {
     #endregion
 
     #region MonoBehaviour
-    void Start() {
-        // Remembered so that Stop can put the object back where it was first placed.
+    void Awake() {
+        // Remembered on activation, before Start below moves it, so that Stop can put the object
+        // back where it was first placed.
         initParent      = transform.parent;
     }
     #endregion
@@ -23,7 +24,7 @@ public class IDialogInGame : MonoBehaviour {
     #region Public
 
     /// <summary>
-    /// Overload of the Unity Start name; only the parameterless version is called by the engine.
+    /// Overload of the Unity Start name; the engine never calls it.
     /// </summary>
     public void Start(Transform parent, string strText, string strChap) {
         gameObject.SetActive(true);

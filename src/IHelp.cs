@@ -52,6 +52,8 @@ public class IHelp : MonoBehaviour {
 
     public void Stop() {
         m_iCurrentClue      = -1;
+        // An opening still playing is stopped, so its OnOpen event does not fire.
+        animation.Stop();
         // Jumps straight to the last frame of Out, so it hides without playing the animation.
         gameObject.SampleAnimation(animation["IHelp_Out"].clip, animation["IHelp_Out"].clip.length);
     }

@@ -62,6 +62,7 @@ public class Red : StateGraphMB
 		{
 			Debug.LogError("Expansion file path is null ?!");
 			Application.Quit();
+			return;
 		}
 		mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
 		// If the main OBB is missing, a download starts and Update polls until it exists.

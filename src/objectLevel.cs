@@ -22,8 +22,11 @@ public class ObjectLevel
         m_ObjectCursor.transform.parent = m_ObjectHelp.transform;
         m_ObjectCursor.transform.localScale = Vector3.one;
 
-        // Layer 4 keeps the cursor's base clip under the intro and extro clips.
+        // Layer 4 keeps the cursor's base clip playing under the intro and extro clips, which lie
+        // on layer 5 above it.
         m_ObjectCursor.animation["Take 001"].layer = 4;
+        m_ObjectCursor.animation["Cursor_Intro"].layer = 5;
+        m_ObjectCursor.animation["Cursor_Extro"].layer = 5;
 
         m_ObjectCursor.SetActive(false);
 	}

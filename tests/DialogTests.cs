@@ -194,7 +194,9 @@ public class DialogTests
     public void NarrowingStopsAtWidthOne()
     {
         TestUtil.Reset();
-        DialogScene.Build(new GameObject("Root").transform);
+        Transform root = new GameObject("Root").transform;
+        DialogScene.Build(root);
+        root.Find("DialogInGame").gameObject.SetActive(true);
         CCText text = Object.FindObjectOfType<CCText>();
         text.Text = "A";
         Host.Frame();

@@ -112,6 +112,7 @@ public static class Host
         for (int i = 0; i < list.Length; i++)
             if (was[i] != list[i].activeInHierarchy && !list[i].prefab)
                 foreach (var b in list[i].comps.OfType<Behaviour>().ToArray())
-                    if (b.awoken && b.enabled && !b.dead) Call(b, was[i] ? "OnDisable" : "OnEnable");
+                    if (!was[i] && !b.awoken && !b.dead) { b.awoken = true; Call(b, "Awake"); if (b.enabled && !b.dead) Call(b, "OnEnable"); }
+                    else if (b.awoken && b.enabled && !b.dead) Call(b, was[i] ? "OnDisable" : "OnEnable");
     }
 }
