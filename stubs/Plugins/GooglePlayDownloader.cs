@@ -1,5 +1,5 @@
 // Stand-in for the Google Play expansion-file downloader (a device and store service). The host sets the folder;
-// a fetch completes at once by writing the main expansion file there. With no folder there is no file and no fetch.
+// a fetch completes at once by writing the main expansion file there. With no folder there is no file.
 using System.IO;
 
 public static class GooglePlayDownloader
@@ -16,7 +16,6 @@ public static class GooglePlayDownloader
 
     public static void FetchOBB()
     {
-        if (expansionFolder == null) return;
         Directory.CreateDirectory(expansionFolder);
         File.WriteAllText(Path.Combine(expansionFolder, "main.obb"), "expansion");
     }

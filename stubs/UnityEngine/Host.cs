@@ -58,11 +58,7 @@ public static class Host
         foreach (var a in acts) a();
         foreach (var g in Live())
             foreach (var c in g.comps.ToArray())
-                if (!c.awoken && !c.dead && g.activeInHierarchy)
-                {
-                    c.awoken = true; Call(c, "Awake");
-                    if (c is Behaviour b && b.enabled && !c.dead) Call(c, "OnEnable");
-                }
+                if (!c.awoken && !c.dead && g.activeInHierarchy) Wake(c);
         foreach (var g in Live())
             foreach (var m in g.comps.OfType<MonoBehaviour>().ToArray())
                 if (m.awoken && !m.started && !m.dead && m.enabled && g.activeInHierarchy) { m.started = true; Call(m, "Start"); }
@@ -104,6 +100,12 @@ public static class Host
         mi?.Invoke(c, BindingFlags.DoNotWrapExceptions, null, mi.GetParameters().Length == 1 ? new[] { arg } : null, null);
     }
 
+    static void Wake(Component c)
+    {
+        c.awoken = true; Call(c, "Awake");
+        if (c is Behaviour b && b.enabled && !c.dead) Call(c, "OnEnable");
+    }
+
     internal static void Activity(GameObject root, Action change)
     {
         var list = root.Tree().ToArray();
@@ -112,7 +114,7 @@ public static class Host
         for (int i = 0; i < list.Length; i++)
             if (was[i] != list[i].activeInHierarchy && !list[i].prefab)
                 foreach (var b in list[i].comps.OfType<Behaviour>().ToArray())
-                    if (!was[i] && !b.awoken && !b.dead) { b.awoken = true; Call(b, "Awake"); if (b.enabled && !b.dead) Call(b, "OnEnable"); }
+                    if (!was[i] && !b.awoken && !b.dead) Wake(b);
                     else if (b.awoken && b.enabled && !b.dead) Call(b, was[i] ? "OnDisable" : "OnEnable");
     }
 }
