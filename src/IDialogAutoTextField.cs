@@ -9,7 +9,7 @@ public class IDialogAutoTextField : MonoBehaviour {
     #region Members
 
     private float   fWidthMax;
-    private int     iStringLenght;
+    private int     iStringLength;
             
     public CCText   textField;
     public GameObject BackGround;
@@ -32,9 +32,9 @@ public class IDialogAutoTextField : MonoBehaviour {
             renderer.enabled = true;
             BackGround.renderer.enabled = true;
         }
-        if (iStringLenght != textField.Length) {
+        if (iStringLength != textField.Length) {
             if (textField.Width < fWidthMax || textField.LineCount == 1) {
-                iStringLenght = textField.Length;
+                iStringLength = textField.Length;
                 textField.Width = fWidthMax;
                 // Narrows one unit per pass until the text wraps, stopping at 1 so an empty or
                 // very short text cannot drive the width to zero or below.

@@ -45,7 +45,7 @@ public class Red : StateGraphMB
     protected override void OnStart()
     {
         Initialize = new StateMB(this,"Initialize", StateInitializeBegin, StateInitializeUpdate, StateInitializeEnd);
-		LoadingAd = new StateMB(this,"LoadinAd", StateLoadingAdBegin, StateLoadingAdUpdate, StateLoadingAdEnd, DefaultGUI);
+		LoadingAd = new StateMB(this,"LoadingAd", StateLoadingAdBegin, StateLoadingAdUpdate, StateLoadingAdEnd, DefaultGUI);
         Menu = new StateMB(this,"Menu", StateMenuBegin, StateMenuUpdate, StateMenuEnd, StateMenuGUI);
         Game = new StateMB(this,"Game", StateGameBegin, StateGameUpdate, StateGameEnd, StateGameGUI);
 

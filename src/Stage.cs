@@ -435,18 +435,18 @@ public class Stage : StateGraph
 		// the walk (one a frame).
 		if (m_lstAction != null)
 		{
-			StageAction pot = null;
+			StageAction finished = null;
             foreach (StageAction action in m_lstAction.ToArray())
 			{
 				action.Update();
 				if (action.IsStopped())
 				{
-					pot = action;
+					finished = action;
 				}
 			}
-			if (pot != null)
+			if (finished != null)
 			{
-				m_lstAction.Remove(pot);
+				m_lstAction.Remove(finished);
 			}
 		}
 

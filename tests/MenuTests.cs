@@ -51,7 +51,7 @@ public class MenuTests
         // Fetched as Initialize begins, found by its first poll.
         Host.Frame();
         Assert.True(File.Exists(obb));
-        Assert.Equal("LoadinAd", St(red));
+        Assert.Equal("LoadingAd", St(red));
         Assert.NotNull(GameObject.Find("DialogManager(Clone)"));
         Assert.NotNull(GameObject.Find("CutsceneManager(Clone)"));
         Assert.Contains("Texture Black 0,0,1024,768", GUI.drawn);
@@ -90,7 +90,7 @@ public class MenuTests
         red = Start(Application.persistentDataPath);
         InterstitialAd.testSilent = true;
         Host.Wait(29.9f);
-        Assert.Equal("LoadinAd", St(red));
+        Assert.Equal("LoadingAd", St(red));
         Host.Wait(0.2f);
         Assert.Equal("Menu", St(red));
         Assert.Equal(0, InterstitialAd.shown);
