@@ -84,7 +84,7 @@ public class Bilan : MonoBehaviour
 							// Pads to two digits: 7 becomes "Question 07", 12 stays "Question 12".
 							string question = questionString + " " + (idQuestion < 10 ? "0" + idQuestion:"" + idQuestion);
 							
-							isError = (result & (1 << (idQuestion-1)))!=0? true:false;
+							isError = (result & (1 << (idQuestion-1))) != 0;
 							if(isError) nbFail++;
 							
 							idQuestion ++;

@@ -69,7 +69,6 @@ public class Credits : MonoBehaviour
 		mLevel.GetStage().Stop();
 	}
 	#region Entries Management
-	static Dictionary<string, int> en;
 
 	private void Start()
     {

@@ -399,7 +399,7 @@ public class Cutscene : MonoBehaviour
         foreach (AnimationClip clip in ArrayPauseAnimation)
         {
 			gameObject.animation[clip.name].layer = iAnimClipLayer;
-            gameObject.animation[clip.name].time = iStartFrame/(float)clip.frameRate;
+            gameObject.animation[clip.name].time = iStartFrame/clip.frameRate;
 			gameObject.animation[clip.name].speed = 1.0f;
 
 			gameObject.animation.Play(clip.name);
@@ -417,7 +417,7 @@ public class Cutscene : MonoBehaviour
 
 		// 60 is the assumed event clip frame rate; it must match the rate used when placing the
 		// events.
-		gameObject.animation["event"].time = iStartFrame/(float)60;
+		gameObject.animation["event"].time = iStartFrame/60.0f;
 		// A stop while paused left the event clip at speed 0; a replay runs it at its rate again.
 		gameObject.animation["event"].speed = 0.5f;
 		gameObject.animation.Play("event");

@@ -36,10 +36,10 @@ public class IDialogBKG : MonoBehaviour {
     void UpdateScale() {
         float fScale                = GetScale(transform.parent);
         transform.position          = textField.renderer.bounds.center;
-        // Bounds are in world space, so they are divided by the summed parent scale; the factor 10
-        // assumes a mesh 10 units across, like Unity's built-in plane, which is also why the y
-        // extent goes into the z scale. For example, bounds 4 wide under a 0.5 scale give a local
-        // x scale of 4 / (10 * 0.5) = 0.8.
+        // Bounds are in world space, so they are divided by the product of the parent scales; the
+        // factor 10 assumes a mesh 10 units across, like Unity's built-in plane, which is also why
+        // the y extent goes into the z scale. For example, bounds 4 wide under a 0.5 scale give a
+        // local x scale of 4 / (10 * 0.5) = 0.8.
         transform.localScale        = new Vector3((textField.renderer.bounds.max.x-textField.renderer.bounds.min.x)/(10.0f*fScale),1.0f,(textField.renderer.bounds.max.y-textField.renderer.bounds.min.y)/(10.0f*fScale));
     }
 

@@ -63,7 +63,7 @@ public class ITitle : UserInterface {
 
         mGA = FindObjectOfType<GoogleAnalyticsV3>();
 
-        Paywall             = new StateMB(this, "Paywall", new StateMethod(StatePaywallBegin), new StateMethod(StatePaywallUpdate), new StateMethod(StatePaywallEnd), new StateMethod(StatePaywallGUI));
+        Paywall             = new StateMB(this, "Paywall", StatePaywallBegin, StatePaywallUpdate, StatePaywallEnd, StatePaywallGUI);
         // Paywall hit areas are fractions of the screen size taken once at start, so they match
         // the paywall art drawn over the full screen; a later change of resolution is not
         // followed.

@@ -136,7 +136,7 @@ public class Red : StateGraphMB
 		string strAdUnitId = "YOUR_AD_UNIT_ID";
 		AdRequest.Builder builder = new AdRequest.Builder();
 
-        if (UnityEngine.Debug.isDebugBuild)
+        if (Debug.isDebugBuild)
 		{
             builder = builder.AddTestDevice("SIMULATOR").AddTestDevice("YOUR_TEST_DEVICE_ID");
 		}
